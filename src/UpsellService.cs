@@ -83,15 +83,13 @@ namespace Torrarex.Win10.Upsell
 			// On failure the helper is given null as its fallback, and a null result makes
 			// ConvertToModel return null.
 			var games = await _coreExceptionHelper.Execute(() => GetFromWebPrivate(), null);
-			var resources = await ConvertToModel(games, async imageName => await GetReference(imageName));
-			return resources;
+			return await ConvertToModel(games, async imageName => await GetReference(imageName));
 		}
 
 		private async Task<List<CasualGameItemDataModel>> GetLocalResource()
 		{
 			var games = await _coreExceptionHelper.Execute(() => GetLocalResourcePrivate(), null);
-			var resources = await ConvertToModel(games, async imageName => await GetLocalReference(imageName));
-			return resources;
+			return await ConvertToModel(games, async imageName => await GetLocalReference(imageName));
 		}
 
 		private async Task<List<CasualGameItemDataModel>> ConvertToModel(MsCasualGames games, Func<string, Task<string>> imageReferenceProvider)
